@@ -1,0 +1,5 @@
+public enum CheckerDirections
+{
+    Left,
+    Right
+}
