@@ -30,7 +30,7 @@ public class Program
         Init_Trace trace = scene.initTrace;
         Engine.RunFrame(1.0f / FRAMES);
 
-        Console.WriteLine("trace " + CommonData.selectedTrace + ": sky " + RenderSettings.skybox.name
+        Console.WriteLine("trace " + CommonData.selectedTrace + ": sky " + RenderSettings.skybox?.name
             + ", light level " + trace.materials[0].color.r.ToString("0.0", CultureInfo.InvariantCulture)
             + ", directional light " + (trace.directionalLight1.activeSelf ? 1 : trace.directionalLight2.activeSelf ? 2 : 3)
             + ", road set " + Array.FindIndex(trace.traces1, t => t.activeSelf)
