@@ -28,9 +28,11 @@ namespace UnityEngine
 
         internal bool Overlaps(BoxCollider other)
         {
-            return min.x < other.max.x && other.min.x < max.x
-                && min.y < other.max.y && other.min.y < max.y
-                && min.z < other.max.z && other.min.z < max.z;
+            Vector3 low = min, high = max, otherLow = other.min, otherHigh = other.max;
+
+            return low.x < otherHigh.x && otherLow.x < high.x
+                && low.y < otherHigh.y && otherLow.y < high.y
+                && low.z < otherHigh.z && otherLow.z < high.z;
         }
     }
 
@@ -57,6 +59,8 @@ namespace UnityEngine
         {
             foreach (BoxCollider box in Engine.Colliders())
             {
+                Vector3 boxMin = box.min;
+                Vector3 boxMax = box.max;
                 float near = 0.0f;
                 float far = maxDistance;
                 bool inside = true;
@@ -65,8 +69,8 @@ namespace UnityEngine
                 {
                     float origin = _Axis(ray.origin, axis);
                     float direction = _Axis(ray.direction, axis);
-                    float low = _Axis(box.min, axis);
-                    float high = _Axis(box.max, axis);
+                    float low = _Axis(boxMin, axis);
+                    float high = _Axis(boxMax, axis);
 
                     inside &= origin > low && origin < high;
 
