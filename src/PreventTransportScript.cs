@@ -154,8 +154,8 @@ public class PreventTransportScript : MonoBehaviour
         float SmoothTime = 2.0f;
         float newPosZ = Mathf.SmoothDamp(transform.position.z, finishTurnPosition, ref zVelocity, SmoothTime);
         transform.position = new Vector3(transform.position.x, transform.position.y, newPosZ);
-        // Exact equality is rarely reached with SmoothDamp, so the indicator may keep blinking.
-        if (transform.position.z == finishTurnPosition)
+        // SmoothDamp only nears the lane, so the turn ends within 0.01 of it.
+        if (Math.Abs(transform.position.z - finishTurnPosition) < 0.01f)
             _isTurning = false;
     }
 
@@ -170,7 +170,7 @@ public class PreventTransportScript : MonoBehaviour
         float SmoothTime = 2.0f;
         float newPosZ = Mathf.SmoothDamp(transform.position.z, finishTurnPosition, ref zVelocity, SmoothTime);
         transform.position = new Vector3(transform.position.x, transform.position.y, newPosZ);
-        if (transform.position.z == finishTurnPosition)
+        if (Math.Abs(transform.position.z - finishTurnPosition) < 0.01f)
             _isTurning = false;
     }
 
