@@ -4,8 +4,6 @@ public class AudioUpdater : MonoBehaviour
 {
     public AudioSource[] audios;
 
-    public AudioUpdater(){}
-
     /// <summary>
     /// Volume is the stored game-music value, so every listed source is muted or unmuted together.
     /// </summary>

@@ -8,8 +8,6 @@ public class BonuseChecker : MonoBehaviour
     public Text textBonuse;
     public AudioSource _danger;
 
-    public BonuseChecker(){}
-
     private void Update()
     {
         // The two checkers are told apart only by GameObject name; renaming the left one moves it

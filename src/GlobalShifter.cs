@@ -12,8 +12,6 @@ public class GlobalShifter : MonoBehaviour
 
     public  GameObject[] shiftingObjects;
 
-    public GlobalShifter() { }
-
     private void Awake()
     {
         try

@@ -31,8 +31,6 @@ public class Init_Trace : MonoBehaviour
     public GameObject directionalLight2;
     public GameObject directionalLight3;
 
-    public Init_Trace() { }
-
     void Awake()
     {
         _Initialize();

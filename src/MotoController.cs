@@ -56,8 +56,6 @@ public class MotoController : MonoBehaviour
     [HideInInspector]
     public  bool    isReared;
 
-    public MotoController(){}
-
     private void Awake()
     {
         try

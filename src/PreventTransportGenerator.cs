@@ -15,8 +15,6 @@ public class PreventTransportGenerator : MonoBehaviour
 
     public GameObject[]     prefabsCars;
 
-    public PreventTransportGenerator() { }
-
     private void Awake()
     {
         try

@@ -30,8 +30,6 @@ public class PreventTransportScript : MonoBehaviour
 
     private float zVelocity;
 
-    public PreventTransportScript() { }
-
     private void OnTriggerEnter(Collider other)
     {
         try

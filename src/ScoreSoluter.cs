@@ -6,8 +6,6 @@ public class ScoreSoluter : MonoBehaviour
 {
     public Text textScore;
 
-    public ScoreSoluter() { }
-
     /// <summary>
     /// Points are the cars passed, the near-miss bonuses, the distance in tenths as the HUD shows
     /// it and the whole seconds spent at 100 or more.
