@@ -16,7 +16,7 @@ public class MotoController : MonoBehaviour
 
     private Text    textSpeed;
     private Text    textDistance;
-    private Text    textHeight;
+    private Text    textHightSpeedTime;
     private Text    textCar;
     public ScoreSoluter ss;
 
@@ -176,7 +176,7 @@ public class MotoController : MonoBehaviour
 
         textSpeed = GameObject.FindWithTag("Text Speed").GetComponent<Text>();
         textDistance = GameObject.FindWithTag("Text Distance").GetComponent<Text>();
-        textHeight = GameObject.FindWithTag("Text Hight").GetComponent<Text>();
+        textHightSpeedTime = GameObject.FindWithTag("Text Hight").GetComponent<Text>();
         textCar = GameObject.FindWithTag("Text Cars").GetComponent<Text>();
 
         speed = START_SPEED;
@@ -219,7 +219,7 @@ public class MotoController : MonoBehaviour
         textSpeed.text = (int)speed + " kmh";
         textDistance.text = StaticData.Distanse.ToString("#.#");
         // The format "#.#" prints an empty string for zero, so zero is written out by hand.
-        textHeight.text = StaticData.BigSpeedDistanse == 0.0f ? "0.0 s" : StaticData.BigSpeedDistanse.ToString("#.#") + " s";
+        textHightSpeedTime.text = StaticData.BigSpeedDistanse == 0.0f ? "0.0 s" : StaticData.BigSpeedDistanse.ToString("#.#") + " s";
         textCar.text = StaticData.Score.ToString();
     }
 

@@ -82,11 +82,11 @@ public class JobTests
 
         _Ride(1.0f, () => moto.Accelerate(true));
         Assert.Equal(28.0f, moto.speed, 0.1f);
-        Assert.Equal("0.0 s", scene.textHeight.text);
+        Assert.Equal("0.0 s", scene.textHightSpeedTime.text);
 
         _Ride(15.0f, () => moto.Accelerate(true));
         Assert.Equal(120.0f, moto.speed);
-        Assert.Equal("6 s", scene.textHeight.text);
+        Assert.Equal("6 s", scene.textHightSpeedTime.text);
         float x = moto.transform.position.x;
         _Ride(1.0f, () => moto.Accelerate(true));
         Assert.Equal(x + 40.0f, moto.transform.position.x, 0.01f);
@@ -103,7 +103,7 @@ public class JobTests
         Assert.Equal(100.0f, moto.speed, 0.1f);
         _Ride(10.0f, () => moto.Accelerate(false));
         Assert.Equal(20.0f, moto.speed);
-        Assert.Equal("9 s", scene.textHeight.text);
+        Assert.Equal("9 s", scene.textHightSpeedTime.text);
 
         scene = _Scene(0, 4);
         _Ride(1.0f, () => scene.moto.Accelerate(true));
@@ -334,7 +334,7 @@ public class JobTests
         _Ride(FRAME * 2);
 
         Assert.Equal(".5", scene.textDistance.text);
-        Assert.Equal("2.7 s", scene.textHeight.text);
+        Assert.Equal("2.7 s", scene.textHightSpeedTime.text);
         Assert.Equal("17", scene.moto.ss.textScore.text);
     }
 }

@@ -107,7 +107,7 @@ public class Program
             Console.WriteLine(second.ToString().PadLeft(3) + "s " + line.PadRight(12)
                 + " | " + scene.textSpeed.text.PadLeft(8)
                 + " | distance " + scene.textDistance.text
-                + " | at 100+ " + scene.textHeight.text
+                + " | at 100+ " + scene.textHightSpeedTime.text
                 + " | cars " + scene.textCar.text
                 + " | bonus " + scene.textBonuse.text
                 + " | ahead " + GameObject.FindGameObjectsWithTag("Prevent Transport").Length

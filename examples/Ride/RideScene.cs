@@ -18,7 +18,7 @@ public class RideScene
 
     public Text textSpeed;
     public Text textDistance;
-    public Text textHeight;
+    public Text textHightSpeedTime;
     public Text textCar;
     public Text textBonuse;
 
@@ -59,7 +59,7 @@ public class RideScene
 
         textSpeed = _Text("Text Speed");
         textDistance = _Text("Text Distance");
-        textHeight = _Text("Text Hight");
+        textHightSpeedTime = _Text("Text Hight");
         textCar = _Text("Text Cars");
         arrow = new GameObject("Speedometer Arrow");
         arrow.tag = "Speedometer Arrow";
